@@ -16,6 +16,7 @@ namespace LicAPI.IConnectionClient
     using ArchestrA.Utility;
     using LicAPI.LicAPILoader;
     using LicAPI.LicAPIConnection;
+    using global::LicAPIConnection;
 
     using ArchestrA.Diagnostics;
     using LicAPI.IConnectionServer;

@@ -1,5 +1,6 @@
 using ArchestrA.Diagnostics;
 using LicAPI.LicAPIConnection;
+using LicAPIConnection;
 using System;
 using System.Collections;
 using System.Collections.Generic;
