@@ -1,5 +1,9 @@
+using System.Collections.Generic;
+using System.Net;
+using System.Reflection;
 using ArchestrA.Utility;
 using LicAPI.IConnectionClient;
+using LicAPI.IConnectionServer;
 using Xunit;
 
 namespace LicAPI.Tests
@@ -9,6 +13,128 @@ namespace LicAPI.Tests
     /// </summary>
     public class ClientLicensingTests
     {
+        /// <summary>
+        /// Reads a property of the request that ConnClient built for the licensing assembly.
+        /// </summary>
+        private static string Request(IClientLicensing client, string property)
+        {
+            object request = typeof(ConnClient)
+                .GetField("inputParams", BindingFlags.NonPublic | BindingFlags.Instance)
+                .GetValue(client);
+            return request.GetType().GetProperty(property).GetValue(request).ToString();
+        }
+
+        [Fact]
+        public void GetDeviceIdentity_GivesHostNameUpperCased()
+        {
+            IClientLicensing client = ClientLicensingFactory.CreateInstance();
+
+            Assert.True(client.GetDeviceIdentity(out string deviceId));
+            Assert.Equal(Dns.GetHostName().ToUpperInvariant(), deviceId);
+        }
+
+        [Theory]
+        [InlineData("rconnect", "Product")]
+        [InlineData("rwconnect", "Product")]
+        [InlineData("historian", "Product-historian")]
+        public void AcquireLicense_IsRefused(string connectionType, string requestedName)
+        {
+            IClientLicensing client = ClientLicensingFactory.CreateInstance();
+            client.GetDeviceIdentity(out string deviceId);
+
+            Assert.True(client.AddLicenseRequestInfo("Product", "1.0", connectionType, deviceId));
+            Assert.Equal(requestedName, Request(client, "Name"));
+            Assert.False(client.AcquireLicense());
+            Assert.Equal(101, client.GetLicenseAcquisitionError());
+        }
+
+        [Fact]
+        public void AcquireAndReserveLicense_WithUserName_IsRefused()
+        {
+            IClientLicensing client = ClientLicensingFactory.CreateInstance();
+
+            Assert.True(client.AddLicenseRequestInfo("Product", "1.0", "rwconnect", "host1", "operator"));
+            Assert.Equal("operator", Request(client, "UserName"));
+            Assert.False(client.AcquireAndReserveLicense());
+            Assert.Equal(101, client.GetLicenseAcquisitionError());
+        }
+
+        [Fact]
+        public void ReleaseLicense_NothingHeld_Succeeds()
+        {
+            IClientLicensing client = ClientLicensingFactory.CreateInstance();
+            client.AddLicenseRequestInfo("Product", "1.0", "rconnect", "host1");
+            client.AcquireLicense();
+
+            Assert.True(client.ReleaseLicense());
+            Assert.Equal(ClientStatusCodes.NoProductLicense, client.GetLicenseAcquisitionError());
+        }
+
+        [Fact]
+        public void ReleaseAllLicenses_NothingHeld_Succeeds()
+        {
+            IClientLicensing client = ClientLicensingFactory.CreateInstance();
+
+            Assert.True(client.AddReleaseAllRequestInfo("string", "host1"));
+            Assert.True(client.ReleaseAllLicenses());
+            Assert.Equal(ClientStatusCodes.NoProductLicense, client.GetLicenseAcquisitionError());
+        }
+
+        [Fact]
+        public void ReleaseAllNodeLicenses_ReportsNothingReleased()
+        {
+            IClientLicensing client = ClientLicensingFactory.CreateInstance();
+
+            Assert.Equal(string.Empty, client.ReleaseAllNodeLicenses("string", "HOST1.2"));
+            Assert.Equal(0, client.GetLicenseAcquisitionError());
+        }
+
+        [Fact]
+        public void IsCheckOutLicenseExists_NothingCheckedOut()
+        {
+            IClientLicensing client = ClientLicensingFactory.CreateInstance();
+
+            Assert.False(client.IsCheckOutLicenseExists("HOST1.2"));
+            Assert.Equal(0, client.GetLicenseAcquisitionError());
+        }
+
+        [Fact]
+        public void StatusAndExpiry_NothingHeld()
+        {
+            IClientLicensing client = ClientLicensingFactory.CreateInstance();
+            client.AddLicenseRequestInfo("Product", "1.0", "rconnect", "host1");
+            client.AcquireLicense();
+
+            Assert.False(client.GetLicenseStatus(out List<LicAcquisitionFeatureExpirationStatus> status));
+            Assert.Null(status);
+            Assert.Equal(ClientStatusCodes.NoProductLicense, client.GetLicenseAcquisitionError());
+            Assert.False(client.GetLicenseExpirationDetails(out List<LicAcquisitionExpiryDetails> expiry));
+            Assert.Null(expiry);
+            Assert.Equal(ClientStatusCodes.NoProductLicense, client.GetLicenseAcquisitionError());
+        }
+
+        [Fact]
+        public void ResetLicenseRequestInfo_ClearsError()
+        {
+            IClientLicensing client = ClientLicensingFactory.CreateInstance();
+            client.AddLicenseRequestInfo("Product", "1.0", "rconnect", "host1");
+            client.AcquireLicense();
+
+            Assert.True(client.ResetLicenseRequestInfo());
+            Assert.Equal(0, client.GetLicenseAcquisitionError());
+        }
+
+        [Theory]
+        [InlineData(" host1 ", "HOST1.2")]
+        [InlineData("host1.2", "host1.2")]
+        public void AddLicenseRequestInfo_SuffixesDeviceIdOnce(string deviceId, string expected)
+        {
+            IClientLicensing client = ClientLicensingFactory.CreateInstance();
+
+            Assert.True(client.AddLicenseRequestInfo("Product", "1.0", "rconnect", deviceId));
+            Assert.Equal(expected, Request(client, "DeviceId"));
+        }
+
         [Theory]
         [InlineData("", "1.0", "rconnect", ClientStatusCodes.InvalidProductName)]
         [InlineData("Product", "one", "rconnect", ClientStatusCodes.InvalidversioNumber)]
@@ -17,7 +143,9 @@ namespace LicAPI.Tests
         {
             IClientLicensing client = ClientLicensingFactory.CreateInstance();
 
-            Assert.False(client.AddLicenseRequestInfo(productName, version, connectionType, "host"));
+            Assert.False(client.AddLicenseRequestInfo(productName, version, connectionType, "host1"));
+            Assert.Equal(expectedError, client.GetLicenseAcquisitionError());
+            Assert.False(client.AddLicenseRequestInfo(productName, version, connectionType, "host1", "operator"));
             Assert.Equal(expectedError, client.GetLicenseAcquisitionError());
         }
     }
