@@ -49,8 +49,8 @@ namespace LicAPIConnection
                     out methodInfo, out productLicenseObject, LicAPILoader.LCALLicAPIAssembly,
                     Typename, "FetchLicenseServerStatus");
 
-                // Only the two connection type names get a shared instance, so any other type name
-                // always lands here with primary NotAvailable and backup NotConfigured.
+                // A missing type or instance lands here with primary NotAvailable and backup
+                // NotConfigured.
                 if (productLicenseObject == null)
                 { errCode = 111; return new LicenseServeStatus { PrimaryLsStatus = LicenseServerAvailabilityStatus.NotAvailable, BackupLsStatus = LicenseServerAvailabilityStatus.NotConfigured }; }
 

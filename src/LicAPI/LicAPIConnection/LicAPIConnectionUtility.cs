@@ -152,8 +152,8 @@ namespace LicAPI.LicAPIConnection
                     // too is only logged.
                     methodInfo = productLicenseType.GetMethod(methodName);
 
-                    // Only these two type names get an instance; any other name returns the type
-                    // and method with a null instance.
+                    // The two connection type names share one instance each; any other type
+                    // gets a new instance on every call.
                     if (typeName == SERVERCONNECTION)
                     {
                         if (!isProductLicenseInstanceCreated && productLicenseInstance == null)
@@ -175,6 +175,10 @@ namespace LicAPI.LicAPIConnection
                         }
 
                         classInstance = clientLicenseInstance;
+                    }
+                    else
+                    {
+                        classInstance = Activator.CreateInstance(productLicenseType);
                     }
                 }
                 catch (Exception ex) { Logger.LogTrace($"LicAPIConnectionUtility::GetLICAPIMethods() {ex.Message}{ex.StackTrace}"); }
