@@ -24,6 +24,17 @@ namespace LicAPI.Tests
             return request.GetType().GetProperty(property).GetValue(request).ToString();
         }
 
+        /// <summary>
+        /// A client whose rconnect request has been refused, so that it holds nothing.
+        /// </summary>
+        private static IClientLicensing RefusedClient()
+        {
+            IClientLicensing client = ClientLicensingFactory.CreateInstance();
+            client.AddLicenseRequestInfo("Product", "1.0", "rconnect", "host1");
+            client.AcquireLicense();
+            return client;
+        }
+
         [Fact]
         public void GetDeviceIdentity_GivesHostNameUpperCased()
         {
@@ -62,9 +73,7 @@ namespace LicAPI.Tests
         [Fact]
         public void ReleaseLicense_NothingHeld_Succeeds()
         {
-            IClientLicensing client = ClientLicensingFactory.CreateInstance();
-            client.AddLicenseRequestInfo("Product", "1.0", "rconnect", "host1");
-            client.AcquireLicense();
+            IClientLicensing client = RefusedClient();
 
             Assert.True(client.ReleaseLicense());
             Assert.Equal(ClientStatusCodes.NoProductLicense, client.GetLicenseAcquisitionError());
@@ -101,9 +110,7 @@ namespace LicAPI.Tests
         [Fact]
         public void StatusAndExpiry_NothingHeld()
         {
-            IClientLicensing client = ClientLicensingFactory.CreateInstance();
-            client.AddLicenseRequestInfo("Product", "1.0", "rconnect", "host1");
-            client.AcquireLicense();
+            IClientLicensing client = RefusedClient();
 
             Assert.False(client.GetLicenseStatus(out List<LicAcquisitionFeatureExpirationStatus> status));
             Assert.Null(status);
@@ -116,9 +123,7 @@ namespace LicAPI.Tests
         [Fact]
         public void ResetLicenseRequestInfo_ClearsError()
         {
-            IClientLicensing client = ClientLicensingFactory.CreateInstance();
-            client.AddLicenseRequestInfo("Product", "1.0", "rconnect", "host1");
-            client.AcquireLicense();
+            IClientLicensing client = RefusedClient();
 
             Assert.True(client.ResetLicenseRequestInfo());
             Assert.Equal(0, client.GetLicenseAcquisitionError());
