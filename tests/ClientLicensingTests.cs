@@ -71,6 +71,17 @@ namespace LicAPI.Tests
         }
 
         [Fact]
+        public void AcquireAndRelease_LicensingAssemblyMissing_Give301()
+        {
+            dynamic client = WithoutLicensingAssembly.Create("LicAPI.IConnectionClient.ClientLicensingFactory");
+
+            Assert.False(client.AcquireLicense());
+            Assert.Equal(301, client.GetLicenseAcquisitionError());
+            Assert.False(client.ReleaseLicense());
+            Assert.Equal(301, client.GetLicenseAcquisitionError());
+        }
+
+        [Fact]
         public void ReleaseLicense_NothingHeld_Succeeds()
         {
             IClientLicensing client = RefusedClient();

@@ -19,5 +19,16 @@ namespace LicAPI.Tests
             Assert.Equal(LicenseServerAvailabilityStatus.NotConfigured, status.BackupLsStatus);
             Assert.Equal(0, info.GetLicenseServerInfoError());
         }
+
+        [Fact]
+        public void FetchLicenseServerStatus_LicensingAssemblyMissing_Gives301()
+        {
+            dynamic info = WithoutLicensingAssembly.Create("LicAPIConnection.LicenseServerInfoFactory");
+
+            dynamic status = info.FetchLicenseServerStatus();
+
+            Assert.Equal("NotAvailable", status.PrimaryLsStatus.ToString());
+            Assert.Equal(301, info.GetLicenseServerInfoError());
+        }
     }
 }

@@ -38,10 +38,9 @@ namespace LicAPIConnection
             errCode = 0;
             try
             {
-                // A missing assembly sets 301 but does not return; the lookup below then fails, so
-                // the result comes back as 111 or 105 and the 301 is overwritten.
+                // A missing assembly stops here with 301 and the same status as a missing type.
                 if (LicAPILoader.LCALLicAPIAssembly == null)
-                { errCode = 301; }
+                { errCode = 301; return new LicenseServeStatus { PrimaryLsStatus = LicenseServerAvailabilityStatus.NotAvailable, BackupLsStatus = LicenseServerAvailabilityStatus.NotConfigured }; }
                 Type productLicenseType = null;
                 MethodInfo methodInfo = null;
                 object productLicenseObject = null;

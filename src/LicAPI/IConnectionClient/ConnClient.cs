@@ -243,6 +243,8 @@ namespace LicAPI.IConnectionClient
                 if (LicAPILoader.LCALLicAPIAssembly == null)
                 {
                     errCode = 301;
+                    Logger.LogEntryExit("Exit - AcquireLicense().");
+                    return false;
                 }
                 Type clientConnectionType;
                 MethodInfo acquireLicMethod;
@@ -315,6 +317,8 @@ namespace LicAPI.IConnectionClient
                 if (LicAPILoader.LCALLicAPIAssembly == null)
                 {
                     errCode = 301;
+                    Logger.LogEntryExit("Exit - AcquireAndReserveLicense().");
+                    return false;
                 }
                 Type clientConnectionType;
                 MethodInfo acquireAndReserveLicenseMethod;
@@ -382,6 +386,8 @@ namespace LicAPI.IConnectionClient
                 if (LicAPILoader.LCALLicAPIAssembly == null)
                 {
                     errCode = 301;
+                    Logger.LogEntryExit("Exit - ReleaseLicense().");
+                    return false;
                 }
                 Type clientConnectionType;
                 MethodInfo releaseLicMethod;
@@ -453,6 +459,8 @@ namespace LicAPI.IConnectionClient
                 if (LicAPILoader.LCALLicAPIAssembly == null)
                 {
                     errCode = 301;
+                    Logger.LogEntryExit("Exit - ReleaseAllLicenses().");
+                    return false;
                 }
                 Type clientConnectionType;
                 MethodInfo releaseAllLicMethod;
@@ -529,6 +537,8 @@ namespace LicAPI.IConnectionClient
                 if (LicAPILoader.LCALLicAPIAssembly == null)
                 {
                     errCode = 301;
+                    Logger.LogEntryExit("Exit - ReleaseAllNodeLicenses().");
+                    return string.Empty;
                 }
                 Type clientConnectionType;
                 MethodInfo releaseAllLicMethod;
@@ -591,6 +601,9 @@ namespace LicAPI.IConnectionClient
                 if (LicAPILoader.LCALLicAPIAssembly == null)
                 {
                     errCode = 301;
+                    featureList = null;
+                    Logger.LogEntryExit("Exit - GetLicenseStatus().");
+                    return false;
                 }
                 Type clientConnectionType;
                 MethodInfo licStatusMethod;
@@ -670,8 +683,6 @@ namespace LicAPI.IConnectionClient
             {
                 if (LicAPILoader.LCALLicAPIAssembly == null)
                 {
-                    // Unlike the other calls, this method stops at once when the library assembly
-                    // is not loaded.
                     errCode = 301;
                     Logger.LogEntryExit("Exit - GetLicenseExpirationDetails().");
                     return false;
@@ -1150,6 +1161,8 @@ namespace LicAPI.IConnectionClient
                 if (LicAPILoader.LCALLicAPIAssembly == null)
                 {
                     errCode = 301;
+                    Logger.LogEntryExit("Exit - IsCheckOutLicenseExists().");
+                    return false;
                 }
                 Type clientConnectionType;
                 MethodInfo IsCheckOutLicenseExistsMethod;
