@@ -853,20 +853,17 @@ namespace LicAPI.IConnectionServer
                 }
 
                 // Acquired Feature list collections
-                IList trialList = null;
-                // The local names do not match the fields they hold. trialList holds
-                // acquiredFeatureList and localList holds acquiredFeatureFromTrialList. Only
-                // emptiness is tested, so the mismatch does not change the result.
+                IList acquiredFeatureList = null;
                 if (this.acquiredFeatureList is IEnumerable)
                 {
-                    trialList = this.acquiredFeatureList as IList;
+                    acquiredFeatureList = this.acquiredFeatureList as IList;
                 }
 
                 // Trial Feature list collections
-                IList localList = null;
+                IList acquiredFeatureFromTrialList = null;
                 if (this.acquiredFeatureFromTrialList is IEnumerable)
                 {
-                    localList = this.acquiredFeatureFromTrialList as IList;
+                    acquiredFeatureFromTrialList = this.acquiredFeatureFromTrialList as IList;
                 }
 
                 // Local Feature list collections
@@ -886,9 +883,10 @@ namespace LicAPI.IConnectionServer
 
                 // The nested checks reject the call with 101 only when all four acquired lists are
                 // null or empty. One non-empty list is enough to continue.
-                if (trialList == null || trialList.Count == 0)
+                if (acquiredFeatureList == null || acquiredFeatureList.Count == 0)
                 {
-                    if (localList == null || localList.Count == 0)
+                    if (acquiredFeatureFromTrialList == null ||
+                        acquiredFeatureFromTrialList.Count == 0)
                     {
                         if (acquiredFeatureFromLocalList == null ||
                             acquiredFeatureFromLocalList.Count == 0)
@@ -1142,7 +1140,7 @@ namespace LicAPI.IConnectionServer
                 }
 
                 // Only the error code comes back through this single argument.
-                object[] parameters = new object[] { (object)null };
+                object[] parameters = new object[] { null };
                 bool releaseLicenseRequestResult =
                     (bool)methodInfo.Invoke(objConnection, parameters);
                 this.errorCode = Convert.ToInt32(parameters[0], CultureInfo.InvariantCulture);
