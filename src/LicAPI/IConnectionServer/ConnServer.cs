@@ -973,7 +973,7 @@ namespace LicAPI.IConnectionServer
                 Type objType;
                 MethodInfo methodInfo;
                 object objConnection;
-                //sync up product version if feature version is changed for 685707.553468
+                //sync up product version if feature version is changed
                 object acquiredFeatureList = this.acquiredFeatureList;
                 if (acquiredFeatureList == null && this.acquiredFeatureFromCheckoutList != null)
                 {
@@ -1035,7 +1035,6 @@ namespace LicAPI.IConnectionServer
                 object[] parameters = new object[] { this.prodInputParams, null, null };
 
                 //sync up release feature version correct feature version if uninstall
-                //685707.553597
                 UpdateReleaseFeaturesVersion(acquiredFeatures);
                 parameters[1] = this.featureReleaseCollection;
 
@@ -1480,15 +1479,10 @@ namespace LicAPI.IConnectionServer
                     {
                         string featureName = string.Format(
                             "{0}-{1}", this.ProductName, releaseRequestedFeature.FeatureName);
-                        string featureNameInc = string.Format(
-                            "{0}-{1}-{2}",
-                            this.ProductName, releaseRequestedFeature.FeatureName,
-                            Resources.IncrementalFeature);
 
                         // Acquired feature names carry the product name as a prefix, so the
                         // release name is rebuilt as "Product-Feature" to match them. For example,
-                        // product "P" and feature "F" give "P-F". featureNameInc is built but
-                        // never used in the match.
+                        // product "P" and feature "F" give "P-F".
                         var acquiredRequestedFeature =
                             acquiredFeatures.Where(a => a.FeatureName.Equals(featureName));
 
