@@ -406,7 +406,7 @@ namespace LicAPI.IConnectionClient
                 if (clientAcquiredFeatureList == null && clientAcquiredFeatureFromLocalList == null
                     && clientAcquiredFeatureFromCheckOutList == null)
                 {
-                    LicAPIConnectionUtility.LogCustomMessages(Resources.NoAcquiredLicenses); // Req_ID: ReqID_LOG_043
+                    LicAPIConnectionUtility.LogCustomMessages(Resources.NoAcquiredLicenses);
                     errCode = (Int32)ClientStatusCodes.NoProductLicense;
                     Logger.LogEntryExit("Exit - ReleaseLicense().");
                     return true;
@@ -477,7 +477,7 @@ namespace LicAPI.IConnectionClient
                 if (clientAcquiredFeatureList == null && clientAcquiredFeatureFromLocalList == null
                     && clientAcquiredFeatureFromCheckOutList == null)
                 {
-                    LicAPIConnectionUtility.LogCustomMessages(Resources.NoAcquiredLicenses); // Req_ID:  ReqID_LOG_043
+                    LicAPIConnectionUtility.LogCustomMessages(Resources.NoAcquiredLicenses);
                     errCode = (Int32)ClientStatusCodes.NoProductLicense;
                     Logger.LogEntryExit("Exit - ReleaseAllLicenses().");
                     return true;
@@ -1073,7 +1073,6 @@ namespace LicAPI.IConnectionClient
             }
         }
 
-        // Req_ID: ReqID_CL_018
         private static Feature FindMatchingLevelFeature(IEnumerable<Feature> clientAcquiredFeatures, Dictionary<String, String> clientInputParameters, String levelName, string updated_device_id)
         {
             // Feature names have the form "<Name>-<level>-<ConnectionType>", for example
@@ -1135,7 +1134,6 @@ namespace LicAPI.IConnectionClient
         {
             if (inputParams == null)
             {
-                // Req_ID:  ReqID_API_006
                 errCode = (Int32)ClientStatusCodes.ClientInputParameters;
                 return false;
             }
