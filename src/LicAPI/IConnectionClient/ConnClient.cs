@@ -1032,11 +1032,11 @@ namespace LicAPI.IConnectionClient
 
                 // nbtstat.exe is taken from the system folder and run with redirected output so
                 // its lines can be scanned.
-                string powerShellPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.System), "nbtstat.exe");
+                string nbtstatPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.System), "nbtstat.exe");
 
                 ProcessStartInfo p = new ProcessStartInfo();
 
-                p.FileName = powerShellPath;
+                p.FileName = nbtstatPath;
 
                 p.RedirectStandardInput = false;
                 p.RedirectStandardOutput = true;
