@@ -846,9 +846,7 @@ namespace LicAPI.IConnectionClient
                 if (string.Compare(entry.Key, "ConnectionType") == 0)
                 {
                     PropertyInfo prop = type.GetProperty("ConnectionType");
-                    string enumValue = string.Empty;
-                    myDictionary.TryGetValue("ConnectionType", out enumValue);
-                    prop.SetValue(obj, Enum.Parse(prop.PropertyType, enumValue));
+                    prop.SetValue(obj, Enum.Parse(prop.PropertyType, entry.Value));
                 }
                 else
                 {
@@ -1139,12 +1137,10 @@ namespace LicAPI.IConnectionClient
             }
 
             Type type = assm.GetType(className);
-            object obj = inputParams;
             PropertyInfo prop = type.GetProperty(key);
             // The value is converted to the property's declared type before it is assigned, as in
             // InitlizeObjWithReadValues.
-            prop.SetValue(obj, Convert.ChangeType(value, Type.GetType(prop.PropertyType.ToString())));
-            inputParams = obj; // Req_ID: ReqID_API_009
+            prop.SetValue(inputParams, Convert.ChangeType(value, Type.GetType(prop.PropertyType.ToString())));
             return true;
         }
 
